@@ -1,0 +1,11 @@
+/*
+ * Empty singleton asset type for field data; it declares no members.
+ */
+using Quiz;
+
+namespace Field
+{
+    public class FieldTable : SingletonScriptableObject<FieldTable>
+    {
+    }
+}

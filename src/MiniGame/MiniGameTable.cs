@@ -1,0 +1,27 @@
+/*
+ * Asset-wide table of MiniGameData rows edited as an inspector table. GetMiniGameDate finds a row
+ * by id with Single, which throws when no row or more than one row matches.
+ */
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Sirenix.OdinInspector;
+
+namespace MiniGame
+{
+    public class MiniGameTable : SingletonScriptableObject<MiniGameTable>
+    {
+        [SerializeField] [TableList]
+        private List<MiniGameData> datas;
+
+        public static List<MiniGameData> GetDatas()
+        {
+            return instance.datas;
+        }
+
+        public static MiniGameData GetMiniGameDate(string id)
+        {
+            return instance.datas.Single(d => d.id == id);
+        }
+    }
+}
