@@ -79,6 +79,16 @@ namespace Field
             this.UpdateSkin();
         }
 
+        void Awake()
+        {
+            Skin.AddEvent(SetSkin);
+        }
+
+        void OnDestroy()
+        {
+            Skin.RemoveEvent(SetSkin);
+        }
+
         void SetSkin(Skin skin)
         {
             this.skin = skin;

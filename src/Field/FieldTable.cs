@@ -1,7 +1,6 @@
 /*
  * Empty singleton asset type for field data; it declares no members.
  */
-using Quiz;
 
 namespace Field
 {

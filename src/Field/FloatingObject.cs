@@ -52,14 +52,14 @@ namespace Field
             {
                 initialize = 50;
             }
-            Pooling.TryAddPrefab(temp, initialize);
+            GameObjectPoolingSystem.TryAddPrefab(temp, initialize);
             return temp;
         }
 
         public static FloatingObject Generate(Type type)
         {
             FloatingObject handle = Load(type);
-            FloatingObject spawn = Pooling.GetPooledObject<FloatingObject>(handle);
+            FloatingObject spawn = GameObjectPoolingSystem.GetPooledObject<FloatingObject>(handle);
 
             return spawn;
         }

@@ -1,0 +1,18 @@
+/*
+ * The player's record of one mini game; its name and description come from MiniGameTable.
+ */
+using System;
+
+namespace MiniGame
+{
+    [Serializable]
+    public class MiniGameInfo
+    {
+        public string id;
+        public int highScore;
+        public bool isActived;
+
+        public string name => MiniGameTable.GetMiniGameDate(id).name;
+        public string content => MiniGameTable.GetMiniGameDate(id).content;
+    }
+}
