@@ -65,7 +65,8 @@ public static class Program
         Print("3 spawner", $"{monsterSpawner.name} made {slime.name} at {slime.transform.position}");
         var first = coinSpawner.Visit<FloatingObject>();
         var second = coinSpawner.Visit<FloatingObject>();
-        Print("3 spawner", $"{coinSpawner.name}: first pickup active={first.gameObject.activeSelf}, second active={second.gameObject.activeSelf} at {second.transform.position}");
+        var holder = first.transform.parent;
+        Print("3 spawner", $"{coinSpawner.name}: live pickups after two visits={Enumerable.Range(0, holder.childCount).Count(i => holder.GetChild(i).gameObject.activeSelf)}, latest at {second.transform.position}");
 
         // 4. Boss and jungle spawners
         foreach (var spawner in new[] { World.jungle, World.boss }) {
