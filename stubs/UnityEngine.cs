@@ -45,10 +45,6 @@ namespace UnityEngine
             (target as GameObject ?? (target as Component).gameObject).persistent = true;
         }
 
-        public override string ToString()
-        {
-            return $"{name} ({GetType().Name})";
-        }
     }
 
     public class GameObject : Object
