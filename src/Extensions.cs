@@ -32,7 +32,9 @@ public static class Extensions
 
     public static void Fade(this Text text, float alpha)
     {
-        text.color.a = alpha;
+        var color = text.color;
+        color.a = alpha;
+        text.color = color;
     }
 
     public static void SetInt(this Text text, int value)

@@ -124,7 +124,12 @@ namespace DG.Tweening
         public static Tweener DOFade(this Text target, float endValue, float duration)
         {
             float from = 0;
-            return new Tweener(duration, () => from = target.color.a, ratio => target.color.a = from + (endValue - from) * ratio);
+            return new Tweener(duration, () => from = target.color.a, ratio =>
+            {
+                var color = target.color;
+                color.a = from + (endValue - from) * ratio;
+                target.color = color;
+            });
         }
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)

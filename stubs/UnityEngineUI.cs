@@ -33,7 +33,7 @@ namespace UnityEngine.UI
     public class Text : MonoBehaviour
     {
         public string text = "";
-        public Color color = Color.white;
+        public Color color { get; set; } = Color.white;
     }
 
     public class Image : MonoBehaviour
