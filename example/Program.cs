@@ -195,7 +195,7 @@ public static class Program
         Print("14 game over", $"retry reloaded {SceneManager.GetActiveScene().name}: new panel={World.gameOver != before}");
         World.gameOver.DebugFloat();
         Engine.Send(World.gameOver.gameObject, "ForceFloat");
-        Print("14 game over", $"ForceFloat: title scale={World.title.transform.localScale.x:F1}, panels={string.Join(",", World.panels.Select(p => $"{p.transform.localPosition.x:F1}/{p.alpha:F1}"))}");
+        Print("14 game over", $"ForceFloat: title scale={World.title.transform.localScale.x:F1} alpha={World.title.color.a:F1}, panels={string.Join(",", World.panels.Select(p => $"{p.transform.localPosition.x:F1}/{p.alpha:F1}"))}");
         World.gameOver.Exit();
         Engine.Step();
         Print("14 game over", $"Exit -> {SceneManager.GetActiveScene().name}");
