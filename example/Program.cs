@@ -23,11 +23,6 @@ public static class Program
         return $"{mark.name}: sprite={sr.sprite?.name} layer={sr.sortingLayerName} order={sr.sortingOrder} flip={sr.flipX} scale={mark.transform.localScale.x}";
     }
 
-    static string ShowTitle()
-    {
-        return $"title scale={World.title.transform.localScale.x:F1} alpha={World.title.color.a:F1} panels={string.Join(",", World.panels.Select(p => $"{p.transform.localPosition.x:F1}/{p.alpha:F1}"))}";
-    }
-
     static void Try(string job, Action action)
     {
         try {
@@ -191,7 +186,7 @@ public static class Program
         World.gameOver.Float("jx", 40, 3, 250, 300, player.maxTicket, (int)player.ticket);
         for (int i = 0; i < 8; i++) {
             Engine.Step(5);
-            Print("14 game over", $"gold={World.gold.text} gem={World.gem.text} score={World.points.text} high={World.highScore.text} tickets={World.ticketBar.value} {ShowTitle()}");
+            Print("14 game over", $"gold={World.gold.text} gem={World.gem.text} score={World.points.text} high={World.highScore.text} tickets={World.ticketBar.value} title scale={World.title.transform.localScale.x:F1} alpha={World.title.color.a:F1} panels={string.Join(",", World.panels.Select(p => $"{p.transform.localPosition.x:F1}/{p.alpha:F1}"))}");
         }
         Print("14 game over", $"retry enabled={World.retry.interactable}");
         var before = World.gameOver;
@@ -200,7 +195,7 @@ public static class Program
         Print("14 game over", $"retry reloaded {SceneManager.GetActiveScene().name}: new panel={World.gameOver != before}");
         World.gameOver.DebugFloat();
         Engine.Send(World.gameOver.gameObject, "ForceFloat");
-        Print("14 game over", $"ForceFloat: {ShowTitle()}");
+        Print("14 game over", $"ForceFloat: title scale={World.title.transform.localScale.x:F1}, panels={string.Join(",", World.panels.Select(p => $"{p.transform.localPosition.x:F1}/{p.alpha:F1}"))}");
         World.gameOver.Exit();
         Engine.Step();
         Print("14 game over", $"Exit -> {SceneManager.GetActiveScene().name}");
