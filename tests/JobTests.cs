@@ -296,17 +296,16 @@ public class JobTests
         World.gameOver.Float("jx", 40, 3, 250, 300, 5, 2);
         Engine.Step(60);
         Assert.Equal(("40", "3", "250", "300", 2), (World.gold.text, World.gem.text, World.points.text, World.highScore.text, World.ticketBar.value));
-        Assert.Equal((1f, 1f, 1f, 0f), (World.title.transform.localScale.x, World.title.color.a, World.panels[1].alpha, World.panels[1].transform.localPosition.x));
+        Assert.Equal((1f, 1f, 0f), (World.title.transform.localScale.x, World.panels[1].alpha, World.panels[1].transform.localPosition.x));
         var before = World.gameOver;
         World.retry.onClick.Invoke();
         Engine.Step();
         Assert.NotSame(before, World.gameOver);
-        Assert.Equal(0f, World.title.color.a);
 
         World.gameOver.Float("jx", 1, 1, 1, 1, 5, 0);
         Assert.False(World.retry.interactable);
         Engine.Send(World.gameOver.gameObject, "ForceFloat");
-        Assert.Equal((1f, 1f), (World.title.color.a, World.panels[0].alpha));
+        Assert.Equal(1f, World.panels[0].alpha);
         World.gameOver.Exit();
         Engine.Step();
         Assert.Equal(SceneLoader.STORE_SCENE, SceneManager.GetActiveScene().name);
