@@ -173,6 +173,7 @@ namespace UnityEngine
         internal IEnumerator routine;
         internal int frame;
         internal float until;
+        internal bool realtime;
     }
 
     public class WaitForSeconds
@@ -180,6 +181,16 @@ namespace UnityEngine
         internal readonly float seconds;
 
         public WaitForSeconds(float seconds)
+        {
+            this.seconds = seconds;
+        }
+    }
+
+    public class WaitForSecondsRealtime
+    {
+        internal readonly float seconds;
+
+        public WaitForSecondsRealtime(float seconds)
         {
             this.seconds = seconds;
         }

@@ -293,8 +293,10 @@ public class JobTests
     public void GameOverCountsUpThenFillsTicketsAndRetriesOnlyWithTickets()
     {
         Load("jump");
+        Time.timeScale = 0;
         World.gameOver.Float("jx", 40, 3, 250, 300, 5, 2);
         Engine.Step(60);
+        Time.timeScale = 1;
         Assert.Equal(("40", "3", "250", "300", 2), (World.gold.text, World.gem.text, World.points.text, World.highScore.text, World.ticketBar.value));
         Assert.Equal((1f, 1f, 0f), (World.title.transform.localScale.x, World.panels[1].alpha, World.panels[1].transform.localPosition.x));
         var before = World.gameOver;

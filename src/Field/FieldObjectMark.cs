@@ -106,11 +106,11 @@ namespace Field
 
             OnSubmit += new Action<FieldObject>(submitted =>
             {
-                (submitted as Spawner).OnSpawnMonster += act;
+                (submitted as Spawner)?.OnSpawnMonster += act;
             });
             if (this.submitted != null)
             {
-                (this.submitted as Spawner).OnSpawnMonster += act;
+                (this.submitted as Spawner)?.OnSpawnMonster += act;
             }
         }
 

@@ -47,7 +47,7 @@ namespace MiniGame
         /// <summary>
         /// Puts every animated element at its starting pose. The game-over text is set to
         /// initialSize and made transparent, and the four value texts are set to 0. Each panel is
-        /// pushed right by panelOriginRight from wherever it currently sits and hidden.
+        /// put panelOriginRight right of its local origin and hidden.
         /// </summary>
         protected override void Initialize()
         {
@@ -61,7 +61,7 @@ namespace MiniGame
             texts.Add(highScoreText);
             texts.ForEach(t => t.SetInt(0));
             foreach (var panel in panels) {
-                panel.transform.position += Vector3.right * panelOriginRight;
+                panel.transform.localPosition = Vector3.right * panelOriginRight;
                 panel.alpha = 0;
             }
         }
@@ -139,20 +139,21 @@ namespace MiniGame
         IEnumerator Floating()
         {
             // Waits panelDelay, fades and scales the title to full size over sizingTime, and waits
-            // sizingAfterDelay. It then slides each panel to local x 0, starting each one
-            // panelMovingInterval after the previous one.
-            yield return new WaitForSeconds(panelDelay);
+            // sizingAfterDelay. It then slides each panel from panelOriginRight to local x 0,
+            // starting each one panelMovingInterval after the previous one. The waits use unscaled
+            // time, like the tweens, so the panel plays even while Time.timeScale is 0.
+            yield return new WaitForSecondsRealtime(panelDelay);
 
             gameOverText.DOFade(1f, sizingTime).SetUpdate(true);
             gameOverText.transform.DOScale(Vector3.one, sizingTime).SetUpdate(true);
-            yield return new WaitForSeconds(sizingAfterDelay);
+            yield return new WaitForSecondsRealtime(sizingAfterDelay);
 
             foreach (var panel in panels) {
-                panel.transform.position += Vector3.right * panelOriginRight;
+                panel.transform.localPosition = Vector3.right * panelOriginRight;
                 panel.alpha = 0;
                 panel.transform.DOLocalMoveX(0, panelMovingTime).SetUpdate(true);
                 panel.DOFade(1f, panelMovingTime).SetUpdate(true);
-                yield return new WaitForSeconds(panelMovingInterval);
+                yield return new WaitForSecondsRealtime(panelMovingInterval);
             }
         }
 
