@@ -248,7 +248,7 @@ namespace UnityEngine
                     if (!coroutine.owner.onEnabled) {
                         coroutines.Remove(coroutine);
                     }
-                    else if (coroutine.until <= (coroutine.realtime ? Time.unscaledTime : Time.time) && coroutine.frame < frame && (!(coroutine.routine.Current is AsyncOperation load) || load.isDone)) {
+                    else if (coroutine.until <= (coroutine.routine.Current is WaitForSecondsRealtime ? Time.unscaledTime : Time.time) && coroutine.frame < frame && (!(coroutine.routine.Current is AsyncOperation load) || load.isDone)) {
                         MoveNext(coroutine);
                     }
                 }
@@ -291,7 +291,6 @@ namespace UnityEngine
             }
             object wait = coroutine.routine.Current;
             coroutine.frame = wait is WaitForEndOfFrame ? 0 : frame;
-            coroutine.realtime = wait is WaitForSecondsRealtime;
             coroutine.until = wait is WaitForSeconds seconds ? Time.time + seconds.seconds
                 : wait is WaitForSecondsRealtime realtime ? Time.unscaledTime + realtime.seconds : 0;
         }

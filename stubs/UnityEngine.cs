@@ -173,7 +173,6 @@ namespace UnityEngine
         internal IEnumerator routine;
         internal int frame;
         internal float until;
-        internal bool realtime;
     }
 
     public class WaitForSeconds
