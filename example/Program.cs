@@ -202,8 +202,8 @@ public static class Program
 
         // 15. Mini-game table
         Print("15 table", string.Join(", ", MiniGameTable.GetDatas().Select(d => $"{d.id}={d.name}")));
-        Print("15 table", $"run: {MiniGameTable.GetMiniGameDate("run").content}");
-        Try("15 table unknown id", () => MiniGameTable.GetMiniGameDate("chess"));
+        Print("15 table", $"run: {MiniGameTable.GetMiniGameData("run").content}");
+        Try("15 table unknown id", () => MiniGameTable.GetMiniGameData("chess"));
 
         // 16. Scene loader with a completion callback
         SceneLoader.LoadScene(SceneLoader.STAGE, () => Print("16 loader", $"OnComplete in {SceneManager.GetActiveScene().name}"));

@@ -318,8 +318,8 @@ public class JobTests
     {
         World.Setup();
         Assert.Equal(3, MiniGameTable.GetDatas().Count);
-        Assert.Equal("Run", MiniGameTable.GetMiniGameDate("run").name);
-        Assert.Throws<InvalidOperationException>(() => MiniGameTable.GetMiniGameDate("chess"));
+        Assert.Equal("Run", MiniGameTable.GetMiniGameData("run").name);
+        Assert.Throws<InvalidOperationException>(() => MiniGameTable.GetMiniGameData("chess"));
     }
 
     [Fact]

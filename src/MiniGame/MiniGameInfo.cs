@@ -12,7 +12,7 @@ namespace MiniGame
         public int highScore;
         public bool isActived;
 
-        public string name => MiniGameTable.GetMiniGameDate(id).name;
-        public string content => MiniGameTable.GetMiniGameDate(id).content;
+        public string name => MiniGameTable.GetMiniGameData(id).name;
+        public string content => MiniGameTable.GetMiniGameData(id).content;
     }
 }

@@ -1,5 +1,5 @@
 /*
- * Asset-wide table of MiniGameData rows edited as an inspector table. GetMiniGameDate finds a row
+ * Asset-wide table of MiniGameData rows edited as an inspector table. GetMiniGameData finds a row
  * by id with Single, which throws when no row or more than one row matches.
  */
 using System.Collections.Generic;
@@ -19,7 +19,7 @@ namespace MiniGame
             return instance.datas;
         }
 
-        public static MiniGameData GetMiniGameDate(string id)
+        public static MiniGameData GetMiniGameData(string id)
         {
             return instance.datas.Single(d => d.id == id);
         }
