@@ -46,22 +46,20 @@ namespace Field
         /// </summary>
         public static FloatingObject Load(Type type)
         {
-            FloatingObject temp = FieldObjectTable.GetFloatingObject(type);
-            int initialize = 10;
+            FloatingObject prefab = FieldObjectTable.GetFloatingObject(type);
+            int preSpawnCount = 10;
             if(type == Type.Coin)
             {
-                initialize = 50;
+                preSpawnCount = 50;
             }
-            GameObjectPoolingSystem.TryAddPrefab(temp, initialize);
-            return temp;
+            GameObjectPoolingSystem.TryAddPrefab(prefab, preSpawnCount);
+            return prefab;
         }
 
         public static FloatingObject Generate(Type type)
         {
-            FloatingObject handle = Load(type);
-            FloatingObject spawn = GameObjectPoolingSystem.GetPooledObject<FloatingObject>(handle);
-
-            return spawn;
+            FloatingObject prefab = Load(type);
+            return GameObjectPoolingSystem.GetPooledObject<FloatingObject>(prefab);
         }
 
         /// <summary>

@@ -116,11 +116,11 @@ namespace Field
                 {
                     _spawnedObject.gameObject.SetActive(false);
                 }
-                FloatingObject so = FloatingObject.Generate(id.ParseEnum<FloatingObject.Type>());
-                _spawnedObject = so;
-                so.transform.position = transform.position;
-                spawned = so;
-                OnSpawnFloatingObject?.Invoke(so);
+                FloatingObject floatingObject = FloatingObject.Generate(id.ParseEnum<FloatingObject.Type>());
+                _spawnedObject = floatingObject;
+                floatingObject.transform.position = transform.position;
+                spawned = floatingObject;
+                OnSpawnFloatingObject?.Invoke(floatingObject);
             }
         }
 
