@@ -104,10 +104,10 @@ namespace Field
         {
             if (type != Type.Monster) return;
 
-            OnSubmit += new Action<FieldObject>(submitted =>
+            OnSubmit += submitted =>
             {
                 (submitted as Spawner)?.OnSpawnMonster += act;
-            });
+            };
             if (this.submitted != null)
             {
                 (this.submitted as Spawner)?.OnSpawnMonster += act;
