@@ -159,7 +159,7 @@ namespace MiniGame
 
         public void Exit()
         {
-            SceneManager.LoadScene("StoreScene");
+            SceneManager.LoadScene(SceneLoader.STORE_SCENE);
         }
     }
 }
