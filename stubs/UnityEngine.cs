@@ -55,7 +55,6 @@ namespace UnityEngine
         public string tag = "Untagged";
         public bool activeSelf { get; internal set; } = true;
         public Transform transform { get; }
-        public GameObject gameObject => this;
 
         public GameObject() : this("New Game Object")
         {

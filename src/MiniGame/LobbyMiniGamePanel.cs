@@ -126,7 +126,7 @@ namespace MiniGame
             gameNameText.text = info.name;
             gameContentText.text = info.content;
             scoreText.ForceUpdate();
-            lockPanel.gameObject.SetActive(!info.isActived);
+            lockPanel.SetActive(!info.isActived);
             exampleImage.sprite = SpriteStorage.LoadSprite(exampleImagePath + $"/example_{info.id}");
             // Saves the list index so the next Initialize reselects this game.
             PlayerPrefs.SetInt("LobbyMiniGamePanel.SelectedGame", player.miniGameInfos.IndexOf(info));
